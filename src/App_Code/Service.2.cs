@@ -117,7 +117,7 @@ public partial class Service : System.Web.Services.WebService
             TimeZoneInfo INDIAN_ZONE = TimeZoneInfo.FindSystemTimeZoneById("India Standard Time");
             string d = TimeZoneInfo.ConvertTimeFromUtc(utc, INDIAN_ZONE).ToString("dd/MMM/yyyy");
 
-            List<Service.InsertBillDetail> insertBillDetail = new List<InsertBillDetail>();
+            List<InsertBillDetail> insertBillDetail = new List<InsertBillDetail>();
             string connectionString = ConfigurationManager.ConnectionStrings["MyDBConnection"].ConnectionString;
 
             //Define insert query
@@ -203,6 +203,7 @@ public partial class Service : System.Web.Services.WebService
                 }
                 insertCommand.Parameters.Clear();
                 reduceStockOnBill(strResult,reduceStock,BillDate);
+                CalculateStockbyProductId(reduceStock);
                 BillCustomerAccount(BillDate, CID, strResult, TotalAmount, "0", CO, TaxableTotal, TotalCGST, TotalSGST, TotalIGST, PaymentMode, FirmID,FYID);
 
             }

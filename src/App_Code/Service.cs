@@ -22,6 +22,9 @@ public partial class Service : System.Web.Services.WebService
     DataTable dtorders;
     DataTable dtorderitems;
     string BillInvoice;
+    string baseUrl = WebConfigurationManager.AppSettings["baseUrl"];
+    string consumerKey = WebConfigurationManager.AppSettings["consumerKey"];
+    string consumerSecret = WebConfigurationManager.AppSettings["consumerSecret"];
 
     public Service()
     {
