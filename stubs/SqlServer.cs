@@ -36,8 +36,8 @@ static class SqlServer
             return One(new[] { "Result", "Invoice" }, billNo, p["Invoice"]);
         },
         ["InsertPurchaseItems"] = p => { Insert("StockRegister", null, p, "ProductID", "Qty", "Invoice", "Type", "BillDate"); return null; },
-        ["APIcustomerAccounts"] = p => { Insert("Ledger", null, p, "CID", "BillNo", "Amount", "Type"); return null; },
-        ["customerAccounts"] = p => { Insert("Ledger", null, p, "CID", "BillNo", "Amount", "Type"); return null; },
+        ["APIcustomerAccounts"] = Ledger,
+        ["customerAccounts"] = Ledger,
         ["APIDeleteBill"] = p =>
         {
             string billNo = p.Get("BID");
@@ -47,6 +47,12 @@ static class SqlServer
             return null;
         },
     };
+
+    static Answer Ledger(Row p)
+    {
+        Insert("Ledger", null, p, "CID", "BillNo", "Amount", "Type");
+        return null;
+    }
 
     // Strings compare as under the collation above: case-insensitive, trailing blanks ignored.
     static bool Same(string a, string b) => a != null && b != null && string.Equals(a.TrimEnd(), b.TrimEnd(), StringComparison.OrdinalIgnoreCase);
