@@ -9,7 +9,7 @@ using System.Text;
 class Row : Dictionary<string, string>
 {
     public Row() : base(StringComparer.OrdinalIgnoreCase) { }
-    public string Get(string column) => TryGetValue(column.TrimEnd(), out var value) ? value : throw new ArgumentException($"Procedure or function expects parameter '@{column}', which was not supplied.");
+    public string Get(string column) => TryGetValue(column, out var value) ? value : throw new ArgumentException($"Procedure or function expects parameter '@{column}', which was not supplied.");
 }
 
 record Answer(string[] Columns, List<string[]> Rows);
@@ -65,7 +65,7 @@ static class SqlServer
     static string Stock(string productId)
     {
         double sum = Tables["Products"].Any(p => Same(p["ProductId"], productId) && Same(p["FirmID"], "1"))
-            ? Tables["StockRegister"].Where(s => Same(s.GetValueOrDefault("ProductId"), productId) && (s.GetValueOrDefault("BranchID") ?? "1") == "1")
+            ? Tables["StockRegister"].Where(s => Same(s.GetValueOrDefault("ProductId"), productId) && Same(s.GetValueOrDefault("BranchID") ?? "1", "1"))
                 .Sum(s => double.Parse(s.GetValueOrDefault("Qty") ?? "0", CultureInfo.InvariantCulture))
             : 0;
         return sum.ToString(CultureInfo.InvariantCulture);
