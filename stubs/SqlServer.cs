@@ -231,11 +231,11 @@ static class SqlServer
         while (r.BaseStream.Position < message.Length)
         {
             string parameter = Encoding.Unicode.GetString(r.ReadBytes(2 * r.ReadByte()));
-            r.ReadByte(); // status flags
+            bool byDefault = (r.ReadByte() & 2) != 0; // status flags: a parameter whose value is left to its default is not supplied
             string value = Value(r);
             if (parameter == "")
                 unnamed.Add(value);
-            else
+            else if (!byDefault)
                 parameters[parameter.TrimStart('@').TrimEnd()] = value;
         }
         if (name == "sp_executesql")

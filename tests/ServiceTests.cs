@@ -55,15 +55,28 @@ public class ServiceTests : IClassFixture<Host>
     static string Setting(string key) => AppSettings.First(a => (string)a.Attribute("key") == key).Attribute("value").Value;
 
     // Calls a web method with a SOAP 1.1 envelope, as a client with a web reference does; a DataTable goes as schema and diffgram.
-    string Call(string method, params (string Name, object Value)[] args)
+    HttpResponseMessage Send(string method, params (string Name, object Value)[] args)
     {
         var body = new XElement(Ns + method, args.Select(a => a.Value is DataTable table ? Serialize(table, Ns + a.Name) : new XElement(Ns + a.Name, a.Value)));
         var request = new HttpRequestMessage(HttpMethod.Post, host.Url) { Content = new StringContent(new XElement(Soap + "Envelope", new XElement(Soap + "Body", body)).ToString(), Encoding.UTF8, "text/xml") };
         request.Headers.Add("SOAPAction", $"\"{Ns}{method}\"");
-        var response = Http.Send(request);
+        return Http.Send(request);
+    }
+
+    string Call(string method, params (string Name, object Value)[] args)
+    {
+        var response = Send(method, args);
         string text = response.Content.ReadAsStringAsync().Result;
         Assert.True(response.IsSuccessStatusCode, text);
         return XDocument.Parse(text).Descendants(Ns + (method + "Result")).SingleOrDefault()?.Value;
+    }
+
+    // A failure must reach the client as a SOAP fault, not as an answer.
+    void AssertFault(string method, params (string Name, object Value)[] args)
+    {
+        var response = Send(method, args);
+        Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
+        Assert.Contains(Soap + "Fault", XDocument.Parse(response.Content.ReadAsStringAsync().Result).Descendants().Select(e => e.Name));
     }
 
     static XElement Serialize(DataTable table, XName name)
@@ -81,7 +94,7 @@ public class ServiceTests : IClassFixture<Host>
         return Http.Send(request);
     }
 
-    string InsertBill(string po, params object[][] lines)
+    static (string, object)[] BillArgs(string po, params object[][] lines)
     {
         var table = new DataTable("reduceStock");
         foreach (var column in "name quantity product_id variation_id Billing_Product_Id PartNumber Remarks MRP UnitPrice Amount sprice Taxable GID PCS".Split(' '))
@@ -93,7 +106,12 @@ public class ServiceTests : IClassFixture<Host>
         args.AddRange("CustomerType BillTime BillMode CounterNo PaymentDetail Narration Transport Vechicle DateofSupply PlaceofSupply CO EwayBill consStationID LRNo staffID TaxType".Split(' ').Select(n => (n, (object)"")));
         args.Add(("others", "0"));
         args.Add(("PO", po));
-        Call("insertBillNewCustomer", args.ToArray());
+        return args.ToArray();
+    }
+
+    string InsertBill(string po, params object[][] lines)
+    {
+        Call("insertBillNewCustomer", BillArgs(po, lines));
         return Call("CheckOrderStatus", ("OrderNo", po));
     }
 
@@ -146,12 +164,15 @@ public class ServiceTests : IClassFixture<Host>
     {
         string billNo = InsertBill("WC-1001",
             new object[] { "T-Shirt Red M", 3, 501, 601, "1", "TS-RED-M", "", "499", "499", "1497", "499", "1497", "1", "3" },
-            new object[] { "Gift Wrap", 1, 502, 602, "0", "GIFT", "", "300", "300", "300", "300", "300", "1", "1" });
+            new object[] { "Gift Wrap", 1, 502, 602, "0", "GIFT", "", "300", "300", "300", "300", "300", "1", "1" },
+            new object[] { "T-Shirt Blue L", 1, 504, 604, "2", "TS-BLU-L", "", "499", "499", "499", "499", "499", "1", "1" },
+            new object[] { "Mug White", 2, 503, 605, "3", "MUG-WHT", "", "250", "250", "500", "250", "500", "1", "2" });
         Assert.NotEqual("0", billNo);
-        var variation = ShopVariation(501, 601);
-        Assert.Equal(HttpStatusCode.OK, variation.StatusCode);
-        Assert.Contains("\"stock_quantity\":7", variation.Content.ReadAsStringAsync().Result); // 10 opening (branch 1) less 3 sold
+        // the opening stock (branch 1) less what was sold; each push to the shop must let go of its connection
+        foreach (var (product, variation, stock) in new[] { (501, 601, 7), (504, 604, 5), (503, 605, 10) })
+            Assert.Contains($"\"stock_quantity\":{stock}", ShopVariation(product, variation).Content.ReadAsStringAsync().Result);
         Assert.Equal(HttpStatusCode.NotFound, ShopVariation(502, 602).StatusCode);
+        AssertFault("insertBillNewCustomer", BillArgs("WC-1003", new object[] { "Mug White", null, 503, 605, "3", "MUG-WHT", "", "250", "250", "250", "250", "250", "1", "1" }));
     }
 
     [Fact]
@@ -161,5 +182,6 @@ public class ServiceTests : IClassFixture<Host>
         Assert.NotEqual("0", billNo);
         Call("DeleteBill", ("Invoice", billNo));
         Assert.Equal("0", Call("CheckOrderStatus", ("OrderNo", "WC-1002")));
+        AssertFault("DeleteBill"); // no Invoice: the procedure refuses
     }
 }

@@ -72,6 +72,7 @@ public partial class Service : System.Web.Services.WebService
         catch (Exception ex)
         {
             LogError(ex);
+            throw;
         }
     }
     [WebMethod]
@@ -211,6 +212,7 @@ public partial class Service : System.Web.Services.WebService
         catch (Exception ex)
         {
             LogError(ex);
+            throw;
         }
     }
     public void reduceStockOnBill(string BillNo, DataTable reduceStock, string BillDate)
@@ -278,6 +280,7 @@ public partial class Service : System.Web.Services.WebService
         catch (Exception ex)
         {
             LogError(ex);
+            throw;
         }
 
     }
@@ -342,6 +345,7 @@ public partial class Service : System.Web.Services.WebService
         catch (Exception ex)
         {
             LogError(ex);
+            throw;
         }
     }
     [WebMethod]
@@ -505,14 +509,16 @@ public partial class Service : System.Web.Services.WebService
             {
                 streamWriter.Write(data);
             }
-            var webResponse = (HttpWebResponse)webRequest.GetResponse();
-            if (webResponse.StatusCode == HttpStatusCode.OK)
+            using (var webResponse = (HttpWebResponse)webRequest.GetResponse())
             {
-                return "1";
-            }
-            else
-            {
-                return "0";
+                if (webResponse.StatusCode == HttpStatusCode.OK)
+                {
+                    return "1";
+                }
+                else
+                {
+                    return "0";
+                }
             }
         }
         catch (Exception ex)
