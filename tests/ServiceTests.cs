@@ -170,7 +170,11 @@ public class ServiceTests : IClassFixture<Host>
         Assert.NotEqual("0", billNo);
         // the opening stock (branch 1) less what was sold; each push to the shop must let go of its connection
         foreach (var (product, variation, stock) in new[] { (501, 601, 7), (504, 604, 5), (503, 605, 10) })
-            Assert.Contains($"\"stock_quantity\":{stock}", ShopVariation(product, variation).Content.ReadAsStringAsync().Result);
+        {
+            var response = ShopVariation(product, variation);
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Contains($"\"stock_quantity\":{stock}", response.Content.ReadAsStringAsync().Result);
+        }
         Assert.Equal(HttpStatusCode.NotFound, ShopVariation(502, 602).StatusCode);
         AssertFault("insertBillNewCustomer", BillArgs("WC-1003", new object[] { "Mug White", null, 503, 605, "3", "MUG-WHT", "", "250", "250", "250", "250", "250", "1", "1" }));
     }
