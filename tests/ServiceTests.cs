@@ -155,8 +155,9 @@ public class ServiceTests : IClassFixture<Host>
         string first = Call("insertNewCustomer", ("CustomerName", "Meera"), ("BillDate", ""), ("stationid", "101"), ("address", "Park Street"), ("mobile", "9000000002"));
         string second = Call("insertNewCustomer", ("CustomerName", "Meera"), ("BillDate", "02/Dec/2026"), ("stationid", "101"), ("address", "Park Street"), ("mobile", "9000000003"));
         Assert.NotEqual(first, second);
-        lock (host.Output)
-            Assert.Contains(host.Output, l => l != null && l.StartsWith("AddCustomer @CName=Meera, @Date=" + DateTime.Now.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture)));
+        string line = "AddCustomer @CName=Meera, @Date=" + DateTime.Now.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture);
+        // the stand-in's output reaches the test on its own thread, maybe after the answer
+        Assert.True(SpinWait.SpinUntil(() => { lock (host.Output) return host.Output.Any(l => l?.StartsWith(line) == true); }, 5000), line);
     }
 
     [Fact]
