@@ -118,7 +118,6 @@ public partial class Service : System.Web.Services.WebService
             TimeZoneInfo INDIAN_ZONE = TimeZoneInfo.FindSystemTimeZoneById("India Standard Time");
             string d = TimeZoneInfo.ConvertTimeFromUtc(utc, INDIAN_ZONE).ToString("dd/MMM/yyyy");
 
-            List<InsertBillDetail> insertBillDetail = new List<InsertBillDetail>();
             string connectionString = ConfigurationManager.ConnectionStrings["MyDBConnection"].ConnectionString;
 
             //Define insert query
@@ -222,8 +221,6 @@ public partial class Service : System.Web.Services.WebService
             string connectionString = ConfigurationManager.ConnectionStrings["MyDBConnection"].ConnectionString;
             using (SqlConnection insertConnection = new SqlConnection(connectionString))
             {
-                SqlDataAdapter ad = new SqlDataAdapter();
-                DataTable dtb = new DataTable();
                 foreach (DataRow dr in reduceStock.Rows)
                 {
                     using (SqlCommand cmd = new SqlCommand("InsertPurchaseItems"))
@@ -291,8 +288,6 @@ public partial class Service : System.Web.Services.WebService
             string connectionString = ConfigurationManager.ConnectionStrings["MyDBConnection"].ConnectionString;
             using (SqlConnection insertConnection = new SqlConnection(connectionString))
             {
-                SqlDataAdapter ad = new SqlDataAdapter();
-                DataTable dtb = new DataTable();
                 using (SqlCommand cmd = new SqlCommand("APIcustomerAccounts"))
                 {
                     cmd.CommandType = CommandType.StoredProcedure;
@@ -375,7 +370,7 @@ public partial class Service : System.Web.Services.WebService
                 {
                     insertConnection.Open();
                 }
-                return (insertCommand.ExecuteScalar().ToString());
+                return insertCommand.ExecuteScalar().ToString();
             }
         }
         catch (Exception ex)
@@ -458,8 +453,6 @@ public partial class Service : System.Web.Services.WebService
             string connectionString = ConfigurationManager.ConnectionStrings["MyDBConnection"].ConnectionString;
             using (SqlConnection insertConnection = new SqlConnection(connectionString))
             {
-                SqlDataAdapter ad = new SqlDataAdapter();
-                DataTable dtb = new DataTable();
                 foreach (DataRow dr in reduceStock.Rows)
                 {
                     if (dr["Billing_Product_Id"].ToString() != "0")
