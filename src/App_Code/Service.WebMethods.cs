@@ -470,7 +470,7 @@ public partial class Service : System.Web.Services.WebService
                             object exists = cmd.ExecuteScalar();
                             if (exists!=null)
                             {
-                                UpdateOrders(dr["product_id"].ToString(), dr["variation_id"].ToString(),exists.ToString());
+                                UpdateVariationStock(dr["product_id"].ToString(), dr["variation_id"].ToString(),exists.ToString());
                             }
                             cmd.Parameters.Clear();
                         }
@@ -486,7 +486,7 @@ public partial class Service : System.Web.Services.WebService
 
     }
 
-    public string UpdateOrders(string ProductId, string VariationId,string Stock)
+    public string UpdateVariationStock(string ProductId, string VariationId,string Stock)
     {
         try
         {
